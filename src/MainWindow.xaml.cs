@@ -458,6 +458,7 @@ namespace WPF_TSET
         private void ComReceive(object sender, SerialDataReceivedEventArgs e)
         {
             if (WaitClose) return;
+            Listening = true;//开始处理，关闭串口须等到处理完
             // A short wait lets more of the reply arrive, so each event reads a larger chunk and
             // the queue gets fewer pieces.
             Thread.Sleep(10);
@@ -493,6 +494,7 @@ namespace WPF_TSET
             {
                 ComPort.DiscardInBuffer();
             }
+            Listening = false;//处理完毕，可以关闭串口
         }
 
 
