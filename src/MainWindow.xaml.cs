@@ -3085,12 +3085,16 @@ namespace WPF_TSET
 
         private void NBQ_GFBH_Set_button_Click(object sender, RoutedEventArgs e)
         {
-
+            NBQ_DCAC_ZHDY_Set_TextBox.Text = NBQ_GFBH_Set_TextBox.Text;//与144同一寄存器
+            Send_Set_Command =144;
+            System.Media.SystemSounds.Beep.Play();
         }
 
         private void NBQ_GFHF_Set_button_Click(object sender, RoutedEventArgs e)
         {
-
+            NBQ_ACDC_ZHDY_Set_TextBox.Text = NBQ_GFHF_Set_TextBox.Text;//与145同一寄存器
+            Send_Set_Command =145;
+            System.Media.SystemSounds.Beep.Play();
         }
 
         private void NBQ_KJDY_Set_button_Click(object sender, RoutedEventArgs e)
