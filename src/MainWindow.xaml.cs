@@ -1436,9 +1436,6 @@ namespace WPF_TSET
                     break;
                     
                 }
-                // Command 222 stays set so the next calls continue its step sequence. Every other
-                // command is sent once.
-                if(Send_Set_Command!=222)Send_Set_Command=0;
                 // The checksum follows the device choice: MPPT uses the additive sum, and
                 // MPPT+inverter uses CRC16. With neither checked, a fixed four-byte string goes
                 // out instead.
@@ -1455,6 +1452,9 @@ namespace WPF_TSET
                     else s="01020304";
                     
                 }
+                // Command 222 stays set so the next calls continue its step sequence. Every other
+                // command is sent once.
+                if(Send_Set_Command!=222)Send_Set_Command=0;
                 // Stored without spaces. The spaced copy below is only for display.
                 SendSet.SendSetData = s;
                 // The regex adds a space after every two characters, so "01B1" is shown as "01 B1
