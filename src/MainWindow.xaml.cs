@@ -286,7 +286,9 @@ namespace WPF_TSET
         private int Second_Count = 0;
 
         //定义接收数据队列
-        Queue recQueue = new Queue();
+        // ComReceive enqueues on the serial event thread while ComRec dequeues on its own thread,
+        // so the queue is a synchronized wrapper.
+        Queue recQueue = Queue.Synchronized(new Queue());
         
         //发送数据时打包数据结构体
         private struct SendSetStr {
