@@ -1344,10 +1344,10 @@ namespace WPF_TSET
                     // Selected code 1 to 4, standing for 1200 to 9600 as listed in
                     // CSSZ_comboBox_Init.
                     Set_Value=Convert.ToInt32(Z_Buad_Rate_Set_ComCbobox.SelectedValue);
-                    // Command 222 runs over several Send calls. Steps 1 to 3 switch the local port
-                    // to 1200, 2400 and 4800 and send the command at each rate. Step 4 switches to
-                    // 9600 and returns without sending. The next call, at count 0, switches to the
-                    // selected rate, clears the command and also returns without sending.
+                    // Command 222 runs over several Send calls. Steps 1 to 4 switch the local port
+                    // to 1200, 2400, 4800 and 9600 and send the command at each rate. The next
+                    // call, at count 0, switches to the selected rate, clears the command and
+                    // returns without sending.
                     switch (Z_Buad_Rate_Count)
                     {
                         case 1:
@@ -1399,9 +1399,9 @@ namespace WPF_TSET
                             break;
 
                     }
-                    // A count of 0 after the switch means step 4 or the final step. Send returns
-                    // before SendSetMode is set and before the send thread starts.
-                    if(Z_Buad_Rate_Count!=0)
+                    // Only the final step clears the command. There Send returns before
+                    // SendSetMode is set and before the send thread starts.
+                    if(Send_Set_Command==222)
                     {
                         // Fixed address 00 instead of Device_ADD. For example, code 4 gives 00 DE
                         // 42 04 00 00 00.
