@@ -559,8 +559,9 @@ namespace WPF_TSET
                         {
                             // The device address is read from the text box on each frame and
                             // truncated to a whole number. It must be 0 to 255 to match the single
-                            // address byte.
-                            double d_TEXT=double.Parse(CS_ADD_TextBox.Text);
+                            // address byte. A box that holds no number gives 256 and matches no
+                            // frame.
+                            if(!double.TryParse(CS_ADD_TextBox.Text,out double d_TEXT)) d_TEXT=256;
                             uint Device_ADD=(uint)d_TEXT;
                             // B1 status frame. It needs at least 84 bytes because the highest
                             // index read is 83, the address must be in byte 0 and 0xB1 in byte 1,
@@ -1084,8 +1085,9 @@ namespace WPF_TSET
                 string str = "";
                 i = 0;
                 // The address text is truncated to a whole number and written with X2. Addresses
-                // above 255 would print more than two hex digits.
-                double d_TEXT=double.Parse(CS_ADD_TextBox.Text);
+                // above 255 would print more than two hex digits. While the box holds no number
+                // nothing is sent and the command waits.
+                if(!double.TryParse(CS_ADD_TextBox.Text,out double d_TEXT)) return;
                 uint Device_ADD=(uint)d_TEXT;
                 uint time1;
                 uint time2;
@@ -1466,7 +1468,8 @@ namespace WPF_TSET
             else
             {
                 string str = "";
-                double d_TEXT=double.Parse(CS_ADD_TextBox.Text);
+                // While the address box holds no number the poll is skipped.
+                if(!double.TryParse(CS_ADD_TextBox.Text,out double d_TEXT)) return;
                 uint Device_ADD=(uint)d_TEXT;
                 if(MPPT_checkBox.IsChecked == true)
                 {
