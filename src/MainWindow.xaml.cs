@@ -553,9 +553,9 @@ namespace WPF_TSET
                         // = B3, so the frame ends in B3.
                         byte bCRC = (byte)(tempCRC % 256);
                         Displays += System.Text.Encoding.Default.GetString(recbuf, 0, RecIndex);
-                        // Decoding touches controls, so it is posted to the dispatcher. This
-                        // thread goes on without waiting for it.
-                        UIAction(() =>
+                        // Decoding touches controls, so it runs on the dispatcher. This thread
+                        // waits for it, so no new chunk reaches recbuf while the frame is read.
+                        System.Windows.Application.Current.Dispatcher.Invoke(() =>
                         {
                             // The device address is read from the text box on each frame and
                             // truncated to a whole number. It must be 0 to 255 to match the single
@@ -793,8 +793,8 @@ namespace WPF_TSET
                                 var temp = SendSet.SendSetData;
                                 var temp2 = Regex.Replace(temp, ".{2}", "$0 ");
                             }
-                            // The index is cleared inside the posted action, after decoding.
-                            // recbuf therefore stays intact while the frame is read.
+                            // The index is cleared after decoding, before this thread takes the
+                            // next chunk.
                             RecIndex = 0;
                         }
                         );
