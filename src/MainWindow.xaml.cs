@@ -1048,7 +1048,16 @@ namespace WPF_TSET
             }
             else
             {
-                Send();
+                try
+                {
+                    Send();
+                }
+                catch (FormatException)
+                {
+                    // A setting box that holds no number drops its command with a message.
+                    Send_Set_Command=0;
+                    MessageBox.Show("请输入正确的数值");
+                }
             }
         }
 
@@ -1060,7 +1069,16 @@ namespace WPF_TSET
             if(Send_Count < 1) Send_Count++;
             else Send_Count = 0;
 
-            Send();
+            try
+            {
+                Send();
+            }
+            catch (FormatException)
+            {
+                // Cleared before the message, so the ticks that run while it is shown poll again.
+                Send_Set_Command=0;
+                MessageBox.Show("请输入正确的数值");
+            }
         }
 
 
