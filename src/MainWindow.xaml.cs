@@ -552,7 +552,8 @@ namespace WPF_TSET
                         // Additive checksum is the low byte of the sum. For example, 01 + B1 + 01
                         // = B3, so the frame ends in B3.
                         byte bCRC = (byte)(tempCRC % 256);
-                        Displays += System.Text.Encoding.Default.GetString(recbuf, 0, RecIndex);
+                        // Holds the last frame only, so it does not grow while polling runs.
+                        Displays = System.Text.Encoding.Default.GetString(recbuf, 0, RecIndex);
                         // Decoding touches controls, so it runs on the dispatcher. This thread
                         // waits for it, so no new chunk reaches recbuf while the frame is read.
                         System.Windows.Application.Current.Dispatcher.Invoke(() =>
