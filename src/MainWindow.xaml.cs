@@ -508,7 +508,6 @@ namespace WPF_TSET
         private void ComRec()
         {
             int lasttick = 0;
-            string Displays="";
             // Frames longer than 512 bytes are cut here. Bytes past the end are dropped without
             // notice.
             byte[] recbuf = new byte[512];
@@ -552,8 +551,6 @@ namespace WPF_TSET
                         // Additive checksum is the low byte of the sum. For example, 01 + B1 + 01
                         // = B3, so the frame ends in B3.
                         byte bCRC = (byte)(tempCRC % 256);
-                        // Holds the last frame only, so it does not grow while polling runs.
-                        Displays = System.Text.Encoding.Default.GetString(recbuf, 0, RecIndex);
                         // Decoding touches controls, so it runs on the dispatcher. This thread
                         // waits for it, so no new chunk reaches recbuf while the frame is read.
                         System.Windows.Application.Current.Dispatcher.Invoke(() =>
@@ -571,12 +568,6 @@ namespace WPF_TSET
                             if (RecIndex > 83 && recbuf[0] == Device_ADD  && recbuf[1] == 0xB1
                                 && recbuf[sumIndex] == bCRC)
                             {
-                                int[] IData= new int[30];
-                                for (int i = 0; i < 30; i++)
-                                {
-                                    IData[i] = recbuf[4 + 4 * i] * 0x1000000 + recbuf[4 + 4 * i + 1] * 0x10000
-                                                + recbuf[4 + 4 * i + 2] * 0x100 + recbuf[4 + 4 * i + 3];
-                                }
                                 MPPT_State_Run = recbuf[3];
                                 MPPT_State_Charge = recbuf[4];
                                 MPPT_State_Control = recbuf[5];
@@ -789,11 +780,6 @@ namespace WPF_TSET
 
                                 }
                             }
-                            if (SendSet.SendSetMode == true)
-                            {
-                                var temp = SendSet.SendSetData;
-                                var temp2 = Regex.Replace(temp, ".{2}", "$0 ");
-                            }
                             // The index is cleared after decoding, before this thread takes the
                             // next chunk.
                             RecIndex = 0;
@@ -887,7 +873,6 @@ namespace WPF_TSET
             AvailableComCbobox.DisplayMemberPath = "com1";
             AvailableComCbobox.SelectedValuePath = null;
 
-            ports = new string[SerialPort.GetPortNames().Length];
             ports = SerialPort.GetPortNames();
             if (ports.Length > 0)
             {
@@ -1092,7 +1077,6 @@ namespace WPF_TSET
         private void Send()
         {
             string s;
-            int i=0;
             // Checked before anything is built, so Set commands wait until Start is pressed.
             if (RunStopStaus == false) return;
             if(Sending) return;
@@ -1102,7 +1086,6 @@ namespace WPF_TSET
             {
                 int Set_Value;
                 string str = "";
-                i = 0;
                 // The address text is truncated to a whole number and written with X2. Addresses
                 // above 255 would print more than two hex digits. While the box holds no number
                 // nothing is sent and the command waits.
@@ -1433,8 +1416,7 @@ namespace WPF_TSET
 
                     case 223:
                     
-                    DateTime temps=new DateTime();
-                    temps= DateTime.Now;
+                    DateTime temps= DateTime.Now;
                     int time5=temps.Year;
                     // The year is reduced to an offset from 2000 so it fits one byte.
                     time5=time5-2000;
@@ -1685,18 +1667,10 @@ namespace WPF_TSET
                     for (int i = 0; i < div; i++)
                     {
                         ComPort.Write(byteArray, i * 1000, 1000);
-                        UIAction(() =>
-                        {
-
-                        });
                     }
                     if (byteArray.Length % 1000 != 0)
                     {
                         ComPort.Write(byteArray, div * 1000, byteArray.Length % 1000);
-                        UIAction(() =>
-                        {
-
-                        });
                     }
                 }
                 catch
@@ -2075,8 +2049,6 @@ namespace WPF_TSET
 						crc = (crc & 1) != 0 ? (ushort)((crc >> 1) ^ 0xA001) : (ushort)(crc >> 1);
 					}
 				}
-				byte CRC16I = (byte)((crc & 0xFF00) >> 8);
-				byte CRC16J = (byte)(crc & 0xFF);
 				result = crc;
 			}
 			else
@@ -2094,7 +2066,6 @@ namespace WPF_TSET
         {
             float displayvalue = 0;
             int time;
-            int[] TData = new int[30];
             
             GZZT_TextBox.Text = "";
             // Run-fault bits take priority. When any of them is set, the over-charge and
@@ -2235,8 +2206,6 @@ namespace WPF_TSET
             }
 
             //电池数量
-            displayvalue=(float)0;
-            DCSL_TextBlock.Text =displayvalue.ToString("F0");
             displayvalue= (float)MPPT_P_Battrey_Number;
             DCSL_TextBlock.Text =displayvalue.ToString("F0");
 
@@ -2434,7 +2403,6 @@ namespace WPF_TSET
             // black.
             if (MPPT_TEP_INT > 4096)
             {
-                time = (int)MPPT_TEP_INT;
                 time -= 4096;
                 displayvalue =  (float)time/10.0f;
                 NBWD_TextBlock.Text =displayvalue.ToString("F1")+"-";
@@ -2671,10 +2639,6 @@ namespace WPF_TSET
             NBQ_SCDY_TextBlock.Text = displayvalue.ToString("F0");
 
             displayvalue            = (float)NBQ_Frequency;             //输出频率对应“市电频率”
-            NBQ_SCPL_TextBlock.Text = displayvalue.ToString("F0");
-
-
-            displayvalue            = (float)NBQ_Frequency;             //输出频率
             NBQ_SCPL_TextBlock.Text = displayvalue.ToString("F0");
 
             displayvalue            = NBQ_Battery_Voltage;              //电池电压
