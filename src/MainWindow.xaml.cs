@@ -612,11 +612,11 @@ namespace WPF_TSET
 
                                 MPPT_P_Type_Mark = recbuf[52];
 
-                                MPPT_P_PV_ON_Voltage = (recbuf[60] * 256 + recbuf[61]) * 1.0f;
-                                MPPT_P_PV_OFF_Voltage  = (recbuf[62] * 256 + recbuf[63]) * 1.0f;
+                                MPPT_P_PV_ON_Voltage = recbuf[60] * 256 + recbuf[61];
+                                MPPT_P_PV_OFF_Voltage  = recbuf[62] * 256 + recbuf[63];
 
-                                MPPT_P_PV_ON_Delay = (recbuf[64] * 256 + recbuf[65]) * 1.0f;
-                                MPPT_P_PV_OFF_Delay  = (recbuf[66] * 256 + recbuf[67]) * 1.0f;
+                                MPPT_P_PV_ON_Delay = recbuf[64] * 256 + recbuf[65];
+                                MPPT_P_PV_OFF_Delay  = recbuf[66] * 256 + recbuf[67];
 
                                 // Bytes 68 to 83 are the 16 time-control digits. Their layout is
                                 // described at MPPT_Time_Control.
@@ -704,11 +704,11 @@ namespace WPF_TSET
                                             MPPT_P_Battrey_Over_Voltage = (recbuf[27] * 256 + recbuf[28]) / 100.0f;
                                             MPPT_P_Battrey_Over_Recovery = (recbuf[29] * 256 + recbuf[30]) / 100.0f;
 
-                                            MPPT_P_PV_ON_Voltage = (recbuf[31] * 256 + recbuf[32]) * 1.0f;
-                                            MPPT_P_PV_OFF_Voltage  = (recbuf[33] * 256 + recbuf[34]) * 1.0f;
+                                            MPPT_P_PV_ON_Voltage = recbuf[31] * 256 + recbuf[32];
+                                            MPPT_P_PV_OFF_Voltage  = recbuf[33] * 256 + recbuf[34];
 
-                                            MPPT_P_PV_ON_Delay = (recbuf[35] * 256 + recbuf[36]) * 1.0f;
-                                            MPPT_P_PV_OFF_Delay  = (recbuf[37] * 256 + recbuf[38]) * 1.0f;
+                                            MPPT_P_PV_ON_Delay = recbuf[35] * 256 + recbuf[36];
+                                            MPPT_P_PV_OFF_Delay  = recbuf[37] * 256 + recbuf[38];
 
                                             for (int i=0;i<16;i++)
                                             {
@@ -1115,7 +1115,7 @@ namespace WPF_TSET
                     case 17:  //型号编码
                     d_TEXT = double.Parse(XHBM_Set_TextBox.Text);
                     // Single data byte, so only values 0 to 255 are formatted into the frame.
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     if(Set_Value<=255) str=Device_ADD.ToString("X2")+"D011000000"+Set_Value.ToString("X2");
                     break;
                     case 18:  //时控标志设置1：禁止2：允许3：全允许
@@ -1198,32 +1198,32 @@ namespace WPF_TSET
                     d_TEXT = double.Parse(PV_ON_VOL_Set_TextBox.Text);
                     // Light-control values go out as whole numbers, matching the unscaled decode
                     // in ComRec.
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     str=Device_ADD.ToString("X2")+"D0290000"+Set_Value.ToString("X4");
                     break;
 
                     case 42:  //光伏OFF设置
                     d_TEXT = double.Parse(PV_OFF_VOL_Set_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     str=Device_ADD.ToString("X2")+"D02A0000"+Set_Value.ToString("X4");
                     break;
 
                     case 43:  //光伏ON延时设置
                     d_TEXT = double.Parse(PV_ON_Delay_Set_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     str=Device_ADD.ToString("X2")+"D02B0000"+Set_Value.ToString("X4");
                     break;
 
                     case 44:  //光伏OFF延时设置
                     d_TEXT = double.Parse(PV_OFF_Delay_Set_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     str=Device_ADD.ToString("X2")+"D02C0000"+Set_Value.ToString("X4");
                     break;
 
                     case 45:  //时控1启动时间设定
                     d_TEXT = double.Parse(Time1_ON_H_TextBox.Text);
                     double d_TEXT1 = double.Parse(Time1_ON_M_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     // Hour and minute are split into decimal digits, one byte each. For example,
                     // 18:05 goes out as 01 08 00 05, the same layout the device reports in
                     // MPPT_Time_Control.
@@ -1240,7 +1240,7 @@ namespace WPF_TSET
                     case 46:  //时控1关闭时间设定
                     d_TEXT = double.Parse(Time1_OFF_H_TextBox.Text);
                     d_TEXT1 = double.Parse(Time1_OFF_M_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
                     Set_Value =(int)(d_TEXT1);
@@ -1252,7 +1252,7 @@ namespace WPF_TSET
                     case 47:  //时控2启动时间设定
                     d_TEXT = double.Parse(Time2_ON_H_TextBox.Text);
                     d_TEXT1 = double.Parse(Time2_ON_M_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
                     Set_Value =(int)(d_TEXT1);
@@ -1264,7 +1264,7 @@ namespace WPF_TSET
                     case 48:  //时控2关闭时间设定
                     d_TEXT = double.Parse(Time2_OFF_H_TextBox.Text);
                     d_TEXT1 = double.Parse(Time2_OFF_M_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
                     Set_Value =(int)(d_TEXT1);
@@ -1294,14 +1294,14 @@ namespace WPF_TSET
                     break;
                     case 113:
                     d_TEXT = double.Parse(NBQ_DCSL_Set_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     // Capped at 99 before formatting, so the data byte stays two digits.
                     if(Set_Value >99) Set_Value = 99;
                     str=Device_ADD.ToString("X2")+"D071000000"+Set_Value.ToString("X2");
                     break;
                     case 114:
                     d_TEXT = double.Parse(NBQ_CDAD_Set_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     if(Set_Value >99) Set_Value = 99;
                     str=Device_ADD.ToString("X2")+"D072000000"+Set_Value.ToString("X2");
                     break;
@@ -1336,7 +1336,7 @@ namespace WPF_TSET
                     break;
                     case 147:
                     d_TEXT = double.Parse(NBQ_CDDL_Set_TextBox.Text);
-                    Set_Value =(int)(d_TEXT*1);
+                    Set_Value =(int)d_TEXT;
                     str=Device_ADD.ToString("X2")+"D093000000"+Set_Value.ToString("X2");
                     break;
                     case 148:
@@ -1763,8 +1763,8 @@ namespace WPF_TSET
             Second_Bak = i_Second;
             UIAction(() =>
             {
-                SYS_Time1_TextBlock.Text = System.DateTime.Now.ToLongDateString().ToString();
-                SYS_Time2_TextBlock.Text = System.DateTime.Now.ToLongTimeString().ToString();
+                SYS_Time1_TextBlock.Text = System.DateTime.Now.ToLongDateString();
+                SYS_Time2_TextBlock.Text = System.DateTime.Now.ToLongTimeString();
                 // Hours, minutes and seconds by integer division. For example, 3725 s is shown as
                 // 1时2分5秒.
                 SYS_Time3_TextBlock.Text = (Second_Count / 3600).ToString("F0") + "时" + ((Second_Count % 3600)/60).ToString("F0") + "分"+ (Second_Count%60).ToString("F0")+"秒";
@@ -2087,19 +2087,19 @@ namespace WPF_TSET
                 }
                 if ((MPPT_State_Run & 0x10) != 0)
                 {
-                    GZZT_TextBox.Text += "DC输出短路\r\n"; ;
+                    GZZT_TextBox.Text += "DC输出短路\r\n";
                 }
                 if ((MPPT_State_Run & 0x20) != 0)
                 {
-                    GZZT_TextBox.Text += "内部温度传感器1故障\r\n"; ;
+                    GZZT_TextBox.Text += "内部温度传感器1故障\r\n";
                 }
                 if ((MPPT_State_Run & 0x40) != 0)
                 {
-                    GZZT_TextBox.Text += "内部温度传感器2故障\r\n"; ;
+                    GZZT_TextBox.Text += "内部温度传感器2故障\r\n";
                 }
                 if ((MPPT_State_Run & 0x80) != 0)
                 {
-                    GZZT_TextBox.Text += "外部温度传感器故障\r\n"; ;
+                    GZZT_TextBox.Text += "外部温度传感器故障\r\n";
                 }
             }
             else if ((MPPT_State_Control & 0x30) != 0)
@@ -2206,14 +2206,14 @@ namespace WPF_TSET
             }
 
             //电池数量
-            displayvalue= (float)MPPT_P_Battrey_Number;
+            displayvalue= MPPT_P_Battrey_Number;
             DCSL_TextBlock.Text =displayvalue.ToString("F0");
 
             //地址和波特率
-            displayvalue =  (float)MPPT_P_Address;
+            displayvalue =  MPPT_P_Address;
             ADD_TextBlock.Text =displayvalue.ToString("F0");
             // Codes 1 to 4 match the rate codes sent by command 222.
-            switch ((int)MPPT_P_Baud_Rate)
+            switch (MPPT_P_Baud_Rate)
             {
                 case 1: displayvalue   = 1200; break;
                 case 2: displayvalue   = 2400; break;
@@ -2231,7 +2231,7 @@ namespace WPF_TSET
             YXDL_TextBlock.Text =displayvalue.ToString("F2");
 
             //型号参数
-            displayvalue 	  = (float)MPPT_P_Type_Mark;
+            displayvalue 	  = MPPT_P_Type_Mark;
             XHBM_TextBlock.Text =displayvalue.ToString("F0");
 
             //电源参数
@@ -2404,14 +2404,14 @@ namespace WPF_TSET
             if (MPPT_TEP_INT > 4096)
             {
                 time -= 4096;
-                displayvalue =  (float)time/10.0f;
+                displayvalue =  time/10.0f;
                 NBWD_TextBlock.Text =displayvalue.ToString("F1")+"-";
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 243, 10, 10)); //红色
                 NBWD_TextBlock.Foreground = mySolidColorBrush;
             }
             else
             {
-                displayvalue =  (float)time/10.0f;
+                displayvalue =  time/10.0f;
                 NBWD_TextBlock.Text =displayvalue.ToString("F1");
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0)); //黑色
                 NBWD_TextBlock.Foreground = mySolidColorBrush;
@@ -2421,14 +2421,14 @@ namespace WPF_TSET
             if (MPPT_TEP_EXT > 4096)
             {
                 time -= 4096;
-                displayvalue =  (float)time/ 10.0f;
+                displayvalue =  time/ 10.0f;
                 WBWD_TextBlock.Text =displayvalue.ToString("F1")+"-";
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 243, 10, 10)); //红色
                 WBWD_TextBlock.Foreground = mySolidColorBrush;
             }
             else
             {
-                displayvalue = (float)time / 10.0f;
+                displayvalue = time / 10.0f;
                 WBWD_TextBlock.Text =displayvalue.ToString("F1");
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0)); //黑色
                 WBWD_TextBlock.Foreground = mySolidColorBrush;
@@ -2475,11 +2475,11 @@ namespace WPF_TSET
             // the user has typed.
             if (MPPT_RTX_Mark1 ==1) //将读取的参数写入设置窗口
             {
-                displayvalue    = (float)MPPT_P_Type_Mark;
+                displayvalue    = MPPT_P_Type_Mark;
                 XHBM_Set_TextBox.Text =displayvalue.ToString("F0");
 
                 DCLX_comboBox.SelectedValue=MPPT_P_Battrey_Type;
-                SBFS_comboBox.SelectedValue=MPPT_P_Battrey_ID; ;
+                SBFS_comboBox.SelectedValue=MPPT_P_Battrey_ID;
                 SCKZ_comboBox.SelectedValue=MPPT_P_Load_Mode;
 
                 displayvalue = MPPT_P_Board_Current_Max;
@@ -2520,12 +2520,12 @@ namespace WPF_TSET
 
                 Time1_ON_H_TextBox.Text =MPPT_Time_Control[0].ToString("F0")+MPPT_Time_Control[1].ToString("F0");
                 Time1_ON_M_TextBox.Text =MPPT_Time_Control[2].ToString("F0")+MPPT_Time_Control[3].ToString("F0");
-                Time1_OFF_H_TextBox.Text =MPPT_Time_Control[4].ToString("F0")+MPPT_Time_Control[5].ToString("F0");;
+                Time1_OFF_H_TextBox.Text =MPPT_Time_Control[4].ToString("F0")+MPPT_Time_Control[5].ToString("F0");
                 Time1_OFF_M_TextBox.Text =MPPT_Time_Control[6].ToString("F0")+MPPT_Time_Control[7].ToString("F0");
-                Time2_ON_H_TextBox.Text =MPPT_Time_Control[8].ToString("F0")+MPPT_Time_Control[9].ToString("F0");;
-                Time2_ON_M_TextBox.Text =MPPT_Time_Control[10].ToString("F0")+MPPT_Time_Control[11].ToString("F0");;
-                Time2_OFF_H_TextBox.Text =MPPT_Time_Control[12].ToString("F0")+MPPT_Time_Control[13].ToString("F0");;
-                Time2_OFF_M_TextBox.Text =MPPT_Time_Control[14].ToString("F0")+MPPT_Time_Control[15].ToString("F0");;
+                Time2_ON_H_TextBox.Text =MPPT_Time_Control[8].ToString("F0")+MPPT_Time_Control[9].ToString("F0");
+                Time2_ON_M_TextBox.Text =MPPT_Time_Control[10].ToString("F0")+MPPT_Time_Control[11].ToString("F0");
+                Time2_OFF_H_TextBox.Text =MPPT_Time_Control[12].ToString("F0")+MPPT_Time_Control[13].ToString("F0");
+                Time2_OFF_M_TextBox.Text =MPPT_Time_Control[14].ToString("F0")+MPPT_Time_Control[15].ToString("F0");
 
                 displayvalue 	  = 	MPPT_P_PV_ON_Voltage;
                 PV_ON_VOL_Set_TextBox.Text	=displayvalue.ToString("F0");
@@ -2551,7 +2551,7 @@ namespace WPF_TSET
         /// </summary>
         private void NBQ_Display()
         {
-            float displayvalue = (float)0;
+            float displayvalue = 0;
             // Codes 1 to 9 have texts. Any other code, including 0, is shown as no fault.
             switch (NBQ_ERR_Code)     //逆变机故障
             {
@@ -2568,11 +2568,11 @@ namespace WPF_TSET
             }
 
             
-            displayvalue = (float)NBQ_P_Power_Rating;                   //平台功率
+            displayvalue = NBQ_P_Power_Rating;                   //平台功率
             // Stored in tenths, so 55 is shown as 5.5.
             NBQ_EDGL_TextBlock.Text = (displayvalue/10.0f).ToString("F1");
 
-            displayvalue = (float)NBQ_P_Battery_Number;                   //电池数量
+            displayvalue = NBQ_P_Battery_Number;                   //电池数量
             NBQ_DCSL_TextBlock.Text = displayvalue.ToString("F0");
             // Non-zero means the second choice of each two-entry list in CSSZ_comboBox_Init.
             if (NBQ_P_Work_Mode!=0)
@@ -2626,9 +2626,9 @@ namespace WPF_TSET
             displayvalue      =NBQ_P_AutoRestore_Voltage;             //旁路回差
             NBQ_KJDY_TextBlock.Text = displayvalue.ToString("F2");
 
-            displayvalue       = (float)NBQ_P_Charge_Current_Percent;  //充电电流
+            displayvalue       = NBQ_P_Charge_Current_Percent;  //充电电流
             NBQ_CDDL_TextBlock.Text = displayvalue.ToString("F0");
-            displayvalue       = (float)NBQ_P_Charge_AD_Limit;          //充电电流AD数量
+            displayvalue       = NBQ_P_Charge_AD_Limit;          //充电电流AD数量
             NBQ_CDAD_TextBlock.Text = displayvalue.ToString("F0");
            
             
@@ -2638,7 +2638,7 @@ namespace WPF_TSET
             displayvalue            = NBQ_Output_Voltage;               //输出电压
             NBQ_SCDY_TextBlock.Text = displayvalue.ToString("F0");
 
-            displayvalue            = (float)NBQ_Frequency;             //输出频率对应“市电频率”
+            displayvalue            = NBQ_Frequency;             //输出频率对应“市电频率”
             NBQ_SCPL_TextBlock.Text = displayvalue.ToString("F0");
 
             displayvalue            = NBQ_Battery_Voltage;              //电池电压
@@ -2655,10 +2655,10 @@ namespace WPF_TSET
             if (NBQ_RTX_Mark==2)    //第1次读取参数，将读取的数据曾导入设置窗口
             {
                 NBQ_RTX_Mark=3;
-                displayvalue = (float)NBQ_P_Power_Rating;    //额定功率
+                displayvalue = NBQ_P_Power_Rating;    //额定功率
                 NBQ_EDGL_Set_TextBox.Text = (displayvalue/10.0f).ToString("F1"); 
 
-                displayvalue = (float)NBQ_P_Battery_Number;  //电池数量
+                displayvalue = NBQ_P_Battery_Number;  //电池数量
                 NBQ_DCSL_Set_TextBox.Text = displayvalue.ToString("F0");
 
                 //工作模式
@@ -2684,9 +2684,9 @@ namespace WPF_TSET
                 displayvalue      = NBQ_P_AutoRestore_Voltage;             //旁路回差
                 NBQ_KJDY_Set_TextBox.Text = displayvalue.ToString("F2");
 
-                displayvalue       = (float)NBQ_P_Charge_Current_Percent;  //充电电流
+                displayvalue       = NBQ_P_Charge_Current_Percent;  //充电电流
                 NBQ_CDDL_Set_TextBox.Text = displayvalue.ToString("F0");
-                displayvalue       = (float)NBQ_P_Charge_AD_Limit;          //充电电流AD数量
+                displayvalue       = NBQ_P_Charge_AD_Limit;          //充电电流AD数量
                 NBQ_CDAD_Set_TextBox.Text = displayvalue.ToString("F0");
             }
             
