@@ -354,48 +354,48 @@ namespace WPF_TSET
             }
 
             //波特率
-            IList<customer> comList1 = new List<customer>();
-            comList1.Add(new customer() { BaudRate = "1200" });
-            comList1.Add(new customer() { BaudRate = "2400" });
-            comList1.Add(new customer() { BaudRate = "4800" });
-            comList1.Add(new customer() { BaudRate = "9600" });
-            comList1.Add(new customer() { BaudRate = "14400" });
-            comList1.Add(new customer() { BaudRate = "19200" });
-            comList1.Add(new customer() { BaudRate = "28800" });
-            comList1.Add(new customer() { BaudRate = "38400" });
-            comList1.Add(new customer() { BaudRate = "57600" });
-            comList1.Add(new customer() { BaudRate = "115200" });
-            comList1.Add(new customer() { BaudRate = "256000" });
-            RateListCbobox.ItemsSource = comList1;
+            IList<customer> rateList = new List<customer>();
+            rateList.Add(new customer() { BaudRate = "1200" });
+            rateList.Add(new customer() { BaudRate = "2400" });
+            rateList.Add(new customer() { BaudRate = "4800" });
+            rateList.Add(new customer() { BaudRate = "9600" });
+            rateList.Add(new customer() { BaudRate = "14400" });
+            rateList.Add(new customer() { BaudRate = "19200" });
+            rateList.Add(new customer() { BaudRate = "28800" });
+            rateList.Add(new customer() { BaudRate = "38400" });
+            rateList.Add(new customer() { BaudRate = "57600" });
+            rateList.Add(new customer() { BaudRate = "115200" });
+            rateList.Add(new customer() { BaudRate = "256000" });
+            RateListCbobox.ItemsSource = rateList;
             RateListCbobox.DisplayMemberPath = "BaudRate";
             RateListCbobox.SelectedValuePath = "BaudRate";
 
             //校验位
-            IList<customer> comList2 = new List<customer>();
-            comList2.Add(new customer() { Parity = "None", ParityValue = "0" });
-            comList2.Add(new customer() { Parity = "Odd", ParityValue = "1" });
-            comList2.Add(new customer() { Parity = "Even", ParityValue = "2" });
-            comList2.Add(new customer() { Parity = "Mark", ParityValue = "3" });
-            comList2.Add(new customer() { Parity = "Space", ParityValue = "4" });
-            ParityComCbobox.ItemsSource = comList2;
+            IList<customer> parityList = new List<customer>();
+            parityList.Add(new customer() { Parity = "None", ParityValue = "0" });
+            parityList.Add(new customer() { Parity = "Odd", ParityValue = "1" });
+            parityList.Add(new customer() { Parity = "Even", ParityValue = "2" });
+            parityList.Add(new customer() { Parity = "Mark", ParityValue = "3" });
+            parityList.Add(new customer() { Parity = "Space", ParityValue = "4" });
+            ParityComCbobox.ItemsSource = parityList;
             ParityComCbobox.DisplayMemberPath = "Parity";
             ParityComCbobox.SelectedValuePath = "ParityValue";
 
             //数据位
-            IList<customer> comList3 = new List<customer>();
-            comList3.Add(new customer() { Dbits = "8" });
-            comList3.Add(new customer() { Dbits = "7" });
-            comList3.Add(new customer() { Dbits = "6" });
-            DataBitsCbobox.ItemsSource = comList3;
+            IList<customer> dataBitsList = new List<customer>();
+            dataBitsList.Add(new customer() { Dbits = "8" });
+            dataBitsList.Add(new customer() { Dbits = "7" });
+            dataBitsList.Add(new customer() { Dbits = "6" });
+            DataBitsCbobox.ItemsSource = dataBitsList;
             DataBitsCbobox.SelectedValuePath = "Dbits";
             DataBitsCbobox.DisplayMemberPath = "Dbits";
 
             //停止位
-            IList<customer> comList4 = new List<customer>();
-            comList4.Add(new customer() { Sbits = "1" });
-            comList4.Add(new customer() { Sbits = "1.5" });
-            comList4.Add(new customer() { Sbits = "2" });
-            StopBitsCbobox.ItemsSource = comList4;
+            IList<customer> stopBitsList = new List<customer>();
+            stopBitsList.Add(new customer() { Sbits = "1" });
+            stopBitsList.Add(new customer() { Sbits = "1.5" });
+            stopBitsList.Add(new customer() { Sbits = "2" });
+            StopBitsCbobox.ItemsSource = stopBitsList;
             StopBitsCbobox.SelectedValuePath = "Sbits";
             StopBitsCbobox.DisplayMemberPath = "Sbits";
 
@@ -428,8 +428,8 @@ namespace WPF_TSET
 
             // ComRec loops forever on a foreground thread. Window_Closed ends the process with
             // Environment.Exit so this thread does not keep it alive.
-            Thread th2 = new Thread(ComRec);
-            th2.Start();
+            Thread recThread = new Thread(ComRec);
+            recThread.Start();
         }
 
         //程序推出时的操作
@@ -1416,25 +1416,25 @@ namespace WPF_TSET
 
                     case 223:
                     
-                    DateTime temps= DateTime.Now;
-                    int time5=temps.Year;
+                    DateTime now= DateTime.Now;
+                    int year=now.Year;
                     // The year is reduced to an offset from 2000 so it fits one byte.
-                    time5=time5-2000;
-                    int time6=temps.Month;
-                    int time7=temps.Day;
-                    int time8=temps.Hour;
-                    int time9=temps.Minute;
-                    int time10=temps.Second;
-                    B01_TextBlock.Text = time5.ToString("F0");
-                    B02_TextBlock.Text = time6.ToString("F0");
-                    B03_TextBlock.Text = time7.ToString("F0");
-                    B04_TextBlock.Text = time8.ToString("F0");
-                    B05_TextBlock.Text = time9.ToString("F0");
-                    B06_TextBlock.Text = time10.ToString("F0");
+                    year=year-2000;
+                    int month=now.Month;
+                    int day=now.Day;
+                    int hour=now.Hour;
+                    int minute=now.Minute;
+                    int second=now.Second;
+                    B01_TextBlock.Text = year.ToString("F0");
+                    B02_TextBlock.Text = month.ToString("F0");
+                    B03_TextBlock.Text = day.ToString("F0");
+                    B04_TextBlock.Text = hour.ToString("F0");
+                    B05_TextBlock.Text = minute.ToString("F0");
+                    B06_TextBlock.Text = second.ToString("F0");
                     // Only year, month, day, hour and minute go out. Seconds are shown in B06 but
                     // not sent. The address is fixed at 00. An hour and minute of 14:30 appear as
                     // 0E 1E.
-                    str="00DF"+time5.ToString("X2")+time6.ToString("X2")+time7.ToString("X2")+time8.ToString("X2")+time9.ToString("X2");
+                    str="00DF"+year.ToString("X2")+month.ToString("X2")+day.ToString("X2")+hour.ToString("X2")+minute.ToString("X2");
                     break;
 
                     default:
@@ -2065,7 +2065,7 @@ namespace WPF_TSET
         private void MPPT_Display()
         {
             float displayvalue = 0;
-            int time;
+            int tep;
             
             GZZT_TextBox.Text = "";
             // Run-fault bits take priority. When any of them is set, the over-charge and
@@ -2397,38 +2397,38 @@ namespace WPF_TSET
             displayvalue =   MPPT_Power;
             CDGL_TextBlock.Text =displayvalue.ToString("F2");
 
-            time = (int)MPPT_TEP_INT;
+            tep = (int)MPPT_TEP_INT;
             // Values above 4096 are shown as the amount above 4096 in tenths, with a trailing
             // minus, in red. For example, 4196 is shown as 10.0-, while 253 is shown as 25.3 in
             // black.
             if (MPPT_TEP_INT > 4096)
             {
-                time -= 4096;
-                displayvalue =  time/10.0f;
+                tep -= 4096;
+                displayvalue =  tep/10.0f;
                 NBWD_TextBlock.Text =displayvalue.ToString("F1")+"-";
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 243, 10, 10)); //红色
                 NBWD_TextBlock.Foreground = mySolidColorBrush;
             }
             else
             {
-                displayvalue =  time/10.0f;
+                displayvalue =  tep/10.0f;
                 NBWD_TextBlock.Text =displayvalue.ToString("F1");
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0)); //黑色
                 NBWD_TextBlock.Foreground = mySolidColorBrush;
             }
 
-            time = (int)MPPT_TEP_EXT;
+            tep = (int)MPPT_TEP_EXT;
             if (MPPT_TEP_EXT > 4096)
             {
-                time -= 4096;
-                displayvalue =  time/ 10.0f;
+                tep -= 4096;
+                displayvalue =  tep/ 10.0f;
                 WBWD_TextBlock.Text =displayvalue.ToString("F1")+"-";
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 243, 10, 10)); //红色
                 WBWD_TextBlock.Foreground = mySolidColorBrush;
             }
             else
             {
-                displayvalue = time / 10.0f;
+                displayvalue = tep / 10.0f;
                 WBWD_TextBlock.Text =displayvalue.ToString("F1");
                 SolidColorBrush mySolidColorBrush = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0)); //黑色
                 WBWD_TextBlock.Foreground = mySolidColorBrush;
