@@ -620,7 +620,7 @@ namespace WPF_TSET
 
                                 // Bytes 68 to 83 are the 16 time-control digits. Their layout is
                                 // described at MPPT_Time_Control.
-                                for (int i=0;i<16;i++)
+                                for (int i=0;i<MPPT_Time_Control.Length;i++)
                                 {
                                     MPPT_Time_Control[i]=recbuf[68+i];
                                 }
@@ -710,7 +710,7 @@ namespace WPF_TSET
                                             MPPT_P_PV_ON_Delay = recbuf[35] * 256 + recbuf[36];
                                             MPPT_P_PV_OFF_Delay  = recbuf[37] * 256 + recbuf[38];
 
-                                            for (int i=0;i<16;i++)
+                                            for (int i=0;i<MPPT_Time_Control.Length;i++)
                                             {
                                                 MPPT_Time_Control[i]=recbuf[39+i];
                                             }
