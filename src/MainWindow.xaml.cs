@@ -1539,12 +1539,11 @@ namespace WPF_TSET
         /// </summary>
         private string send_sum(string str)
 		{
-			string temp = str;
-			byte[] array = new byte[temp.Length / 2];
+			byte[] array = new byte[str.Length / 2];
 			int index = 0;
-			for (int i = 0; i < temp.Length; i += 2)
+			for (int i = 0; i < str.Length; i += 2)
 			{
-				array[index] = Convert.ToByte(temp.Substring(i, 2), 16);
+				array[index] = Convert.ToByte(str.Substring(i, 2), 16);
 				index++;
 			}
 			int sum = 0;
@@ -1555,8 +1554,7 @@ namespace WPF_TSET
 			// X4 then characters 2 and 3 give the low byte. A sum of 0x1B3 becomes "01B3", and
 			// "B3" is appended. This holds while the sum stays at or below 0xFFFF, which covers up
 			// to 257 bytes.
-			temp = sum.ToString("X4");
-			return str + temp.Substring(2, 2);
+			return str + sum.ToString("X4").Substring(2, 2);
 		}
 
         /// <summary>
@@ -1566,12 +1564,11 @@ namespace WPF_TSET
         /// </summary>
         private string send_CRC16(string str)
 		{
-			string temp = str;
-			byte[] array = new byte[temp.Length / 2];
+			byte[] array = new byte[str.Length / 2];
 			int index = 0;
-			for (int i = 0; i < temp.Length; i += 2)
+			for (int i = 0; i < str.Length; i += 2)
 			{
-				array[index] = Convert.ToByte(temp.Substring(i, 2), 16);
+				array[index] = Convert.ToByte(str.Substring(i, 2), 16);
 				index++;
 			}
 			// An empty input has nothing to check and is returned with no CRC added.
@@ -1593,8 +1590,7 @@ namespace WPF_TSET
 				// Puts the low byte first in the string, which is the order ComRec expects in
 				// replies.
 				int swapped = crcLow * 256 + crcHigh;
-				temp = swapped.ToString("X4");
-				return str + temp;
+				return str + swapped.ToString("X4");
 			}
 			return str;
 		}
