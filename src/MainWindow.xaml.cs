@@ -1229,7 +1229,7 @@ namespace WPF_TSET
                     // MPPT_Time_Control.
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
-                    Set_Value =(int)(d_TEXT1);
+                    Set_Value =(int)d_TEXT1;
                     time3 =((uint)Set_Value)/10;
                     time4 =((uint)Set_Value)%10;
                     // Time frames have no zero filler. The register is followed directly by the
@@ -1243,7 +1243,7 @@ namespace WPF_TSET
                     Set_Value =(int)d_TEXT;
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
-                    Set_Value =(int)(d_TEXT1);
+                    Set_Value =(int)d_TEXT1;
                     time3 =((uint)Set_Value)/10;
                     time4 =((uint)Set_Value)%10;
                     str=Device_ADD.ToString("X2")+"D02E"+time1.ToString("X2")+time2.ToString("X2")+time3.ToString("X2")+time4.ToString("X2");
@@ -1255,7 +1255,7 @@ namespace WPF_TSET
                     Set_Value =(int)d_TEXT;
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
-                    Set_Value =(int)(d_TEXT1);
+                    Set_Value =(int)d_TEXT1;
                     time3 =((uint)Set_Value)/10;
                     time4 =((uint)Set_Value)%10;
                     str=Device_ADD.ToString("X2")+"D02F"+time1.ToString("X2")+time2.ToString("X2")+time3.ToString("X2")+time4.ToString("X2");
@@ -1267,7 +1267,7 @@ namespace WPF_TSET
                     Set_Value =(int)d_TEXT;
                     time1 =((uint)Set_Value)/10;
                     time2 =((uint)Set_Value)%10;
-                    Set_Value =(int)(d_TEXT1);
+                    Set_Value =(int)d_TEXT1;
                     time3 =((uint)Set_Value)/10;
                     time4 =((uint)Set_Value)%10;
                     str=Device_ADD.ToString("X2")+"D030"+time1.ToString("X2")+time2.ToString("X2")+time3.ToString("X2")+time4.ToString("X2");
